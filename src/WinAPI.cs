@@ -8,6 +8,11 @@ namespace MediaRendererControlInterop
     /// </summary>
     static class WinAPI
     {
+        public static class SHOWWINDOW
+        {
+            public const int SW_SHOW = 5;
+        }
+
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
         public static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
     }
