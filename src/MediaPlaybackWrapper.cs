@@ -132,9 +132,10 @@ namespace MediaRendererControlInterop
                 return;
             if (height <= 0)
                 return;
-                
-            // This method has no null check, so calling it before ShowParented or after
-            // FreeVideoControl throws instead of returning -1000.
+            // Before ShowParented or after FreeVideoControl there is no control to resize.
+            if (mediaPlayback == null)
+                return;
+
             mediaPlayback.Width = width;
             mediaPlayback.Height = height;
         }
