@@ -75,6 +75,9 @@ namespace MediaRendererControlInterop
         #region IMediaPlaybackControl Members
         public void ShowParented(IntPtr Hwnd, int width, int height)
         {
+            // A second call first disposes the earlier source and control.
+            Dispose(true);
+
             /* The Windows Handle(HWND) to which the Control will be parented */
             hwndSource = new HwndSource(new HwndSourceParameters("WPF_HWND", width, height)
                 {
@@ -83,8 +86,6 @@ namespace MediaRendererControlInterop
                     ParentWindow = Hwnd
                 });
 
-            // Each call creates a new source and control without disposing the old ones, so call
-            // FreeVideoControl before showing the control again.
             mediaPlayback = new AmericanDynamics.Sdk.ControlsLib.UserControls.MediaPlayback();
 
             /* Connect the WPF UserControl to the HwndSource */

@@ -73,11 +73,12 @@ namespace MediaRendererControlInterop
 
         /// <summary>
         /// Must be called once before any other method. Until then mediaRender is null and every
-        /// call returns MediaObjectWasNull. A second call replaces the fields without disposing the
-        /// earlier window and renderer.
+        /// call returns MediaObjectWasNull. A second call first disposes the earlier window and
+        /// renderer.
         /// </summary>
         public void ShowParented(IntPtr Hwnd, int width, int height)
         {
+            Dispose(true);
             HwndSourceParameters param = new HwndSourceParameters("WPF_HWND", width, height);
             // WS_CHILD | WS_CLIPSIBLINGS | WS_CLIPCHILDREN
             param.WindowStyle = 0x46000000;
