@@ -16,7 +16,7 @@ namespace MediaRendererControlInterop
     [ComVisible(true)]
     [Guid("105F4099-41FD-48e6-B07E-D67AEC029982")]
     [ClassInterface(ClassInterfaceType.None)]
-    [ComSourceInterfaces(typeof(IMediaRendererControlEvents), typeof(IMediaPlaybackControl))]
+    [ComSourceInterfaces(typeof(IMediaRendererControlEvents))]
     public class MediaPlaybackWrapper: IMediaPlaybackControl, IDisposable
     {
         /// <summary>

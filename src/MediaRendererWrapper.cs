@@ -17,7 +17,7 @@ namespace MediaRendererControlInterop
     /// renderer's own events.
     /// </summary>
     [Guid("777DED7E-35CB-4f53-AB80-D761223E36A9")]
-    [ComSourceInterfaces(typeof(IMediaRendererControlEvents), typeof(IMediaRendererControl))]
+    [ComSourceInterfaces(typeof(IMediaRendererControlEvents))]
     [ClassInterface(ClassInterfaceType.None)]
     [ComVisible(true)]
     public class MediaRendererWrapper : IMediaRendererControl, IDisposable
