@@ -110,7 +110,7 @@ namespace MediaRendererControlInterop
             mediaRender.MediaPipelineErrorEvent += new EventHandler<MediaManagerEventArgs>(OnMediaPipelineError);
 
             //Need to do this to show the child wpf control
-            WinAPI.ShowWindow(hwndSource.Handle, 5);
+            WinAPI.ShowWindow(hwndSource.Handle, WinAPI.SHOWWINDOW.SW_SHOW);
         }
 
         public void FreeVideoControl()
