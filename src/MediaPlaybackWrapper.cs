@@ -102,8 +102,8 @@ namespace MediaRendererControlInterop
             // MediaStreamPlaybackAll uses for one stream.
             mediaPlayback.SetPaneLayout("<?xml version=\"1.0\" encoding=\"utf-8\" ?><Layout xmlns=\"urn:VideoLayoutSchema\" Name=\"1x1\" Rows=\"1\" Columns=\"1\" AspectRatio=\"4:3\"><Pane Id=\"0\" RowSpan=\"1\" ColumnSpan=\"1\" RowNumber=\"0\" ColumnNumber=\"0\" IsMasterPane=\"true\" /></Layout>");
 
-            // 0x00 clears all overlay options at start-up.
-            mediaPlayback.SetOverlayProperties(0x00);
+            // All overlay options are cleared at start-up.
+            mediaPlayback.SetOverlayProperties(OverlayOptions.None);
 
             /* Add callbacks to get back events of interest */
             mediaPlayback.MediaConnectError += OnMediaConnectError;
