@@ -378,7 +378,7 @@ namespace MediaRendererControlInterop
 
             // The window point is converted to a WPF point; the control treats it as a location in
             // its own coordinates.
-            System.Windows.Point windowPoint = new System.Windows.Point((double)x, (double)y);
+            System.Windows.Point windowPoint = new System.Windows.Point(x, y);
 
             mediaResult = mediaPlayback.GetPaneIdFromPoint(windowPoint, out paneId);
 
